@@ -163,11 +163,8 @@ namespace Agilent.SA.Application
     /// </summary>
     public class DependencyResolver
     {
-        private readonly List<object> m_infos = new List<object>();
-
         public void Add(object info)
         {
-            m_infos.Add(info);
         }
 
         public void Init()
