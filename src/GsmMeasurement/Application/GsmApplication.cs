@@ -257,7 +257,7 @@ namespace Agilent.SA.GSM
             {
                 bool val = false;
 
-                if (LicenseUtil.InstrumentProductFamily == Keysight.SA.InstConfInterfaces.ProductFamilyEnum.CXA)
+                if (LicenseUtil.InstrumentProductFamily == ProductFamilyEnum.CXA)
                 {
                     val = true;
                 }
@@ -276,9 +276,9 @@ namespace Agilent.SA.GSM
             {
                 double val = 0;
 
-                if (LicenseUtil.InstrumentProductFamily == Keysight.SA.InstConfInterfaces.ProductFamilyEnum.CXA)
+                if (LicenseUtil.InstrumentProductFamily == ProductFamilyEnum.CXA)
                 {
-                    val = GsmApplication.DIVS_TO_CENTER_FREQ_STEP;  // do not want fine step
+                    val = DIVS_TO_CENTER_FREQ_STEP;  // do not want fine step
                 }
                 else
                 {
@@ -319,7 +319,7 @@ namespace Agilent.SA.GSM
 
             m_calcClimitsFail = new CalcClimitsFail(this);
             m_calcClimitsFail.InitializeDataObject();
-            m_calcDataCompPeak = new CalcDataCompPeak(GsmApplication.MAX_NUM_OF_TRACE_INDEX, true, this);
+            m_calcDataCompPeak = new CalcDataCompPeak(MAX_NUM_OF_TRACE_INDEX, true, this);
 
             m_gsmModePresetting = false;
             //Noise floor extension
@@ -620,7 +620,7 @@ namespace Agilent.SA.GSM
         }
 
         //overriding otherwise with SetDefault from EvoParameter it reverts to RC201
-        public override void PresetDataObjects(IDataDictionary dictionary, Agilent.SA.Serialize.SaveRecallType type)
+        public override void PresetDataObjects(IDataDictionary dictionary, SaveRecallType type)
         {
             m_gsmModePresetting = true;
             base.PresetDataObjects(dictionary, type);
