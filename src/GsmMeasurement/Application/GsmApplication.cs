@@ -255,18 +255,7 @@ namespace Agilent.SA.GSM
         {
             get
             {
-                bool val = false;
-
-                if (LicenseUtil.InstrumentProductFamily == ProductFamilyEnum.CXA)
-                {
-                    val = true;
-                }
-                else
-                {
-                    val = false;
-                }
-
-                return val;
+                return LicenseUtil.InstrumentProductFamily == ProductFamilyEnum.CXA;
             }
         }
 
@@ -274,18 +263,14 @@ namespace Agilent.SA.GSM
         {
             get
             {
-                double val = 0;
-
                 if (LicenseUtil.InstrumentProductFamily == ProductFamilyEnum.CXA)
                 {
-                    val = DIVS_TO_CENTER_FREQ_STEP;  // do not want fine step
+                    return DIVS_TO_CENTER_FREQ_STEP;  // do not want fine step
                 }
                 else
                 {
-                    val = 0;  // keep red scallop smaller
+                    return 0;  // keep red scallop smaller
                 }
-
-                return val;
             }
         }
 
